@@ -35,7 +35,8 @@ namespace Zentelix.GraphicsLib
             // The HDC must be released before the metafile is drawn into or the Graphics is used
             // again.
             graNotRef.ReleaseHdc(ptr);
-            Drawing(Graphics.FromImage(metafile), unit);
+            // Disposing the Graphics ends the recording before the metafile closes the file.
+            using (var gr = Graphics.FromImage(metafile)) Drawing(gr, unit);
             // Disposing the metafile writes and closes the file on disk.
             metafile.Dispose();
         }
