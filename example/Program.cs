@@ -45,6 +45,9 @@ namespace Zentelix.GraphicsLib.Example
             scale.DrawLines(x => x * x / 1000, 50, Pens.Red, 40, 210);
         }
 
+        /// <summary>
+        ///   作成したファイルの名前とサイズを表示する
+        /// </summary>
         static void Report(string fileName)
         {
             Console.WriteLine("{0}: {1} bytes", fileName, new FileInfo(fileName).Length);
