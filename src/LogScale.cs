@@ -164,13 +164,13 @@ namespace Zentelix.GraphicsLib
 
             // クリッピング
             if (size != 0f)
-                gr_.Clip = new Region(new RectangleF(x_.org, y0, X(x_.max) - X(x_.min), size));
+                gr_.SetClip(new RectangleF(x_.org, y0, X(x_.max) - X(x_.min), size));
             // 描画
             gr_.SmoothingMode = mode;
             Draw(aPen, Points);
             gr_.SmoothingMode = SmoothingMode.Default;
             // クリッピングを解除
-            gr_.Clip = new Region();
+            gr_.ResetClip();
         }
 
         /// <summary>

@@ -29,16 +29,19 @@ namespace Zentelix.GraphicsLib
 
             // The 1x1 bitmap supplies a reference device context; the metafile takes its
             // resolution from this HDC.
-            var graNotRef = Graphics.FromImage(new Bitmap(1, 1));
+            var bmpNotRef = new Bitmap(1, 1);
+            var graNotRef = Graphics.FromImage(bmpNotRef);
             var ptr = graNotRef.GetHdc();
             var metafile = new Metafile(tmp, ptr, EmfType.EmfOnly);
             // The HDC must be released before the metafile is drawn into or the Graphics is used
             // again.
             graNotRef.ReleaseHdc(ptr);
-            // Disposing the Graphics ends the recording before the metafile closes the file.
+            graNotRef.Dispose();
+            bmpNotRef.Dispose();
+            // Disposing the Graphics ends the recording; disposing the metafile then writes and
+            // closes the file on disk, even when Drawing throws.
+            using (metafile)
             using (var gr = Graphics.FromImage(metafile)) Drawing(gr, unit);
-            // Disposing the metafile writes and closes the file on disk.
-            metafile.Dispose();
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
@@ -20,7 +21,10 @@ namespace Zentelix.GraphicsLib.Tests
                 {
                     MetafileHandling.Execute((g, u) => { Assert.NotNull(g); units.Add(u); }, Path.Combine(dir, name));
                 }
-                MetafileHandling.Execute((g, u) => units.Add(u), Path.Combine(dir, "mm"), GraphicsUnit.Millimeter);
+                Graphics recorded = null;
+                MetafileHandling.Execute((g, u) => { recorded = g; units.Add(u); }, Path.Combine(dir, "mm"), GraphicsUnit.Millimeter);
+                // The recording Graphics is disposed when Execute returns.
+                Assert.Throws<ArgumentException>(() => recorded.Clear(Color.White));
 
                 Assert.Equal(new[] { "chart.emf", "mm.emf", "other.wmf" },
                     Directory.GetFiles(dir).Select(Path.GetFileName).OrderBy(f => f));
