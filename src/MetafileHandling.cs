@@ -29,15 +29,15 @@ namespace Zentelix.GraphicsLib
 
             // The 1x1 bitmap supplies a reference device context; the metafile takes its
             // resolution from this HDC.
-            var bmpNotRef = new Bitmap(1, 1);
-            var graNotRef = Graphics.FromImage(bmpNotRef);
-            var ptr = graNotRef.GetHdc();
-            var metafile = new Metafile(tmp, ptr, EmfType.EmfOnly);
+            var bmpRef = new Bitmap(1, 1);
+            var graRef = Graphics.FromImage(bmpRef);
+            var hdc = graRef.GetHdc();
+            var metafile = new Metafile(tmp, hdc, EmfType.EmfOnly);
             // The HDC must be released before the metafile is drawn into or the Graphics is used
             // again.
-            graNotRef.ReleaseHdc(ptr);
-            graNotRef.Dispose();
-            bmpNotRef.Dispose();
+            graRef.ReleaseHdc(hdc);
+            graRef.Dispose();
+            bmpRef.Dispose();
             // Disposing the Graphics ends the recording; disposing the metafile then writes and
             // closes the file on disk, even when Drawing throws.
             using (metafile)
