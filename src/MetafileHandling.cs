@@ -21,10 +21,9 @@ namespace Zentelix.GraphicsLib
         {
             // Appends ".emf" only when the name has no extension; a name ending in "." gets just
             // "emf", so "chart." becomes "chart.emf".
-            string tmp = fileName;
-            if (Path.GetExtension(tmp).Length == 0)
+            if (Path.GetExtension(fileName).Length == 0)
             {
-                tmp += (tmp.EndsWith(".") ? "emf" : ".emf");
+                fileName += (fileName.EndsWith(".") ? "emf" : ".emf");
             }
 
             // The 1x1 bitmap supplies a reference device context; the metafile takes its
@@ -32,7 +31,7 @@ namespace Zentelix.GraphicsLib
             var bmpRef = new Bitmap(1, 1);
             var graRef = Graphics.FromImage(bmpRef);
             var hdc = graRef.GetHdc();
-            var metafile = new Metafile(tmp, hdc, EmfType.EmfOnly);
+            var metafile = new Metafile(fileName, hdc, EmfType.EmfOnly);
             // The HDC must be released before the metafile is drawn into or the Graphics is used
             // again.
             graRef.ReleaseHdc(hdc);
